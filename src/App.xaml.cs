@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace gw2API
+{
+    public partial class App : Application
+    {
+    }
+}
