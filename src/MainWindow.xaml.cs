@@ -16,7 +16,7 @@ namespace gw2API
     public partial class MainWindow : Window
     {
         public string key;
-        public List<string> itemNames;
+        public List<string> itemNames = new List<string>();
         private bool isAutoUpdating = false;
         private BackgroundWorker bgWorker;
         public Dictionary<string, int> NameToId = new Dictionary<string, int>();
@@ -82,7 +82,7 @@ namespace gw2API
                     var json = await response.Content.ReadAsStringAsync();
                     List<TradingItem> o = JsonConvert.DeserializeObject<List<TradingItem>>(json);
                     // Inner join on id: tracked items missing from the response are dropped from
-                    // the list, and LastUpdateDate is left unset on every rebuilt item.
+                    // the list.
                     trackingItems = trackingItems.Join(o,
                         trackingItem => trackingItem.Id,
                         tradingItem => tradingItem.id,
@@ -92,6 +92,7 @@ namespace gw2API
                             Name = trackingItem.Name,
                             BuyingPrice = tradingItem.buys.unit_price,
                             SellingPrice = tradingItem.sells.unit_price,
+                            LastUpdateDate = DateTime.Now,
                             ImageUrl = trackingItem.ImageUrl
                         }
                         ).ToList();
@@ -376,8 +377,9 @@ namespace gw2API
             configurationWindow.ShowDialog();
             // A value that does not parse leaves the previous interval and countdown text
             // unchanged.
-            if (float.TryParse(configurationWindow.UpdateIntervalTextBox.Text, out updateInterval))
+            if (float.TryParse(configurationWindow.UpdateIntervalTextBox.Text, out float newInterval))
             {
+                updateInterval = newInterval;
                 AutoUpdateTimer.Text = $"{updateInterval * 60}";
             }
         }
