@@ -82,7 +82,7 @@ namespace gw2API
                     var json = await response.Content.ReadAsStringAsync();
                     List<TradingItem> o = JsonConvert.DeserializeObject<List<TradingItem>>(json);
                     // Inner join on id: tracked items missing from the response are dropped from
-                    // the list.
+                    // the list; items added after the request went out are kept at the end.
                     trackingItems = trackingItems.Join(o,
                         trackingItem => trackingItem.Id,
                         tradingItem => tradingItem.id,
@@ -95,7 +95,8 @@ namespace gw2API
                             LastUpdateDate = DateTime.Now,
                             ImageUrl = trackingItem.ImageUrl
                         }
-                        ).ToList();
+                        ).Concat(trackingItems.Where(
+                            trackingItem => !idList.Split(',').Contains(trackingItem.Id.ToString()))).ToList();
                     return;
                 }
             }
@@ -137,7 +138,7 @@ namespace gw2API
                     var json = await response.Content.ReadAsStringAsync();
                     List<DetailItem> o = JsonConvert.DeserializeObject<List<DetailItem>>(json);
                     // Same inner join as the price refresh, so items the API does not return
-                    // vanish, and LastUpdateDate is not carried over.
+                    // vanish; LastUpdateDate is carried over.
                     trackingItems = trackingItems.Join(o,
                     ti => ti.Id,
                     di => di.id,
@@ -147,6 +148,7 @@ namespace gw2API
                         Name = ti.Name,
                         BuyingPrice = ti.BuyingPrice,
                         SellingPrice = ti.SellingPrice,
+                        LastUpdateDate = ti.LastUpdateDate,
                         ImageUrl = di.icon
                     }
                     ).ToList();
@@ -186,8 +188,8 @@ namespace gw2API
                 if (NameToId.TryGetValue(newItemName, out int newItemId))
                 {
                     string imageUrl = await GetSingleIconFromApi(newItemId);
-                    // On failure this returns an empty TradingItem, so reading buys and sells
-                    // below depends on how those members default.
+                    // On failure this returns an empty TradingItem, whose buys and sells read as
+                    // zero prices.
                     TradingItem o = await GetSinglePriceFromApi(newItemId);
                     trackingItems.Add(new Items()
                         {
@@ -322,8 +324,8 @@ namespace gw2API
                 try
                 {
                     HttpResponseMessage response = await httpClient.GetAsync(url);
-                    // Any failure, including a non-success status, ends quietly with no cache file
-                    // and an empty name map.
+                    // Any failure, including a non-success status, is reported and ends with no
+                    // cache file and an empty name map.
                     response.EnsureSuccessStatusCode();
                     var str = await response.Content.ReadAsStringAsync();
                     ItemAndName.MyData jsonResponse = JsonConvert.DeserializeObject<ItemAndName.MyData>(str);
@@ -339,6 +341,7 @@ namespace gw2API
                 }
                 catch (Exception)
                 {
+                    MessageBox.Show("Error occur when downloading item names.");
                     return;
                 }
             }
@@ -410,16 +413,16 @@ namespace gw2API
 
         private async void TimerUpdateGrid(object sender, DoWorkEventArgs e)
         {
-            // Stopping only clears the flag; the loop notices within one second of sleep, or after
-            // an in-flight price request finishes.
-            while (isAutoUpdating)
+            // Stopping clears the flag and a restart replaces bgWorker; the loop notices within one
+            // second of sleep, or after an in-flight price request finishes.
+            while (isAutoUpdating && sender == bgWorker)
             {
                 // Interval is in minutes, so 1.5 gives a 90 second countdown; values under one
                 // sixtieth give zero and refresh with no pause.
                 int countDown = (int)(updateInterval * 60);
                 while (countDown > 0)
                 {
-                    if (isAutoUpdating)
+                    if (isAutoUpdating && sender == bgWorker)
                     {
                         countDown -= 1;
                         Thread.Sleep(1000);
@@ -429,13 +432,13 @@ namespace gw2API
                     }
                     else return;
                 }
-                // Reads trackingItems from the worker thread while the UI may be replacing or
-                // editing the same list.
+                // trackingItems is read and replaced on the UI thread only, where items are also
+                // added, deleted and loaded.
                 IEnumerable<string> idparam = trackingItems.Select(item => item.Id.ToString());
-                string idlist = string.Join(",", idparam);
+                string idlist = Dispatcher.Invoke(() => string.Join(",", idparam));
                 // After the first await the rest of the loop continues on a thread-pool thread,
                 // not the worker, so the dispatcher call below is still required.
-                await GetAllPriceFromApi(idlist);
+                await Dispatcher.Invoke(() => GetAllPriceFromApi(idlist));
                 Dispatcher.Invoke(() => { this.AutoUpdateTimer.Text = "Updating...."; UpdateTrackingItemGrid(); });
             }
         }
@@ -446,8 +449,12 @@ namespace gw2API
             Items rowData = (Items)btn.DataContext;
             ProductDetailWindow detailWindow = new ProductDetailWindow();
             detailWindow.ProductName.Text = rowData.Name;
-            // The row's icon URL must be absolute, otherwise the Uri constructor throws.
-            detailWindow.ProductImage.Source = new BitmapImage(new Uri(rowData.ImageUrl, UriKind.Absolute));
+            // An icon URL that is empty or not absolute, as after a failed icon fetch, leaves no
+            // image.
+            if (Uri.TryCreate(rowData.ImageUrl, UriKind.Absolute, out Uri imageUri))
+            {
+                detailWindow.ProductImage.Source = new BitmapImage(imageUri);
+            }
             detailWindow.Title = rowData.Name;
             detailWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             detailWindow.Owner = this;
@@ -461,17 +468,21 @@ namespace gw2API
         private async Task<ListingItem> GetProductListingInformation(int id)
         {
             var url = "https://api.guildwars2.com/v2/commerce/listings?id=" + id;
-            using (var httpClient = new HttpClient())
+            try
             {
-                var response = await httpClient.GetAsync(url);
-                if (response.IsSuccessStatusCode)
+                using (var httpClient = new HttpClient())
                 {
-                    var json = await response.Content.ReadAsStringAsync();
-                    return JsonConvert.DeserializeObject<ListingItem>(json);
+                    var response = await httpClient.GetAsync(url);
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var json = await response.Content.ReadAsStringAsync();
+                        return JsonConvert.DeserializeObject<ListingItem>(json);
+                    }
                 }
             }
-            // A non-success response yields an empty ListingItem, so both grids get whatever its
-            // defaults are.
+            catch { }
+            // A failed request or a non-success response yields an empty ListingItem, so both
+            // grids are empty.
             return new ListingItem();
         }
     }

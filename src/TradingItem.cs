@@ -5,13 +5,13 @@ namespace gw2API
 {
     /// <summary>
     /// Summary price per item: the top buy and sell quantity and unit price, named as the JSON
-    /// fields are.
+    /// fields are. Both start at zero, so a response without them reads as zero prices.
     /// </summary>
     public class TradingItem
     {
         public int id { get; set; }
-        public ItemPrice buys { get; set; }
-        public ItemPrice sells { get; set; }
+        public ItemPrice buys { get; set; } = new ItemPrice();
+        public ItemPrice sells { get; set; } = new ItemPrice();
     }
 
     public class ItemPrice
@@ -21,14 +21,14 @@ namespace gw2API
     }
 
     /// <summary>
-    /// Full order book for one item. Each derived list below is recomputed on every read, and every
-    /// one of them throws if buys or sells is null.
+    /// Full order book for one item. Each derived list below is recomputed on every read; buys and
+    /// sells start empty, so an item no response filled gives no rows.
     /// </summary>
     public class ListingItem
     {
         public int id { get; set; }
-        public List<ListingDetail> buys { get; set; }
-        public List<ListingDetail> sells { get; set; }
+        public List<ListingDetail> buys { get; set; } = new List<ListingDetail>();
+        public List<ListingDetail> sells { get; set; } = new List<ListingDetail>();
 
         /// <summary>
         /// Splits each unit price by its decimal digits: every digit before the last four counts as

@@ -35,6 +35,10 @@ namespace gw2API.Tests
             Assert.Equal(new[] { 24, 19721 }, several.Select(x => x.id));
             Assert.Equal(new[] { 11, 21 }, several.Select(x => x.buys.unit_price));
             Assert.Equal(new[] { 12, 22 }, several.Select(x => x.sells.unit_price));
+
+            TradingItem notFound = JsonConvert.DeserializeObject<TradingItem>("{\"text\":\"no such id\"}");
+            Assert.Equal(0, notFound.buys.unit_price);
+            Assert.Equal(0, notFound.sells.unit_price);
         }
 
         [Fact]
@@ -75,6 +79,10 @@ namespace gw2API.Tests
             Assert.Equal(2, sells.Count);
             Assert.Equal((2, 5, 3, 9, 3), (sells[0].golds, sells[0].silvers, sells[0].coppers, sells[0].quantity, sells[0].listings));
             Assert.Equal((0, 0, 7, 6, 5), (sells[1].golds, sells[1].silvers, sells[1].coppers, sells[1].quantity, sells[1].listings));
+
+            ListingItem failed = new ListingItem();
+            Assert.Empty(failed.newBuys);
+            Assert.Empty(failed.newSells);
         }
     }
 }
