@@ -207,31 +207,31 @@ namespace gw2API
         /// Joins the per-listing lists by position into one row per listing. Zip stops at the
         /// shortest list, but all five lists come from the same buys list, so the lengths match.
         /// </summary>
-        public List<EnditdedListingDetail> newBuys
+        public List<ExtendedListingDetail> newBuys
         {
             get
             {
                 // Each Zip step copies the fields built so far into a new object, because the
-                // anonymous accumulator is an EnditdedListingDetail.
-                return buysGoldList.Zip(buysSilverList, (a,b) => new EnditdedListingDetail() { golds = a, silvers = b })
-                    .Zip(buysCopperList, (a,b) => new EnditdedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = b })
-                    .Zip(buysQuantityList, (a,b) => new EnditdedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = a.coppers, quantity = b })
-                    .Zip(buysListingList, (a,b) => new EnditdedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = a.coppers, quantity = a.quantity, listings = b}).ToList();
+                // anonymous accumulator is an ExtendedListingDetail.
+                return buysGoldList.Zip(buysSilverList, (a,b) => new ExtendedListingDetail() { golds = a, silvers = b })
+                    .Zip(buysCopperList, (a,b) => new ExtendedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = b })
+                    .Zip(buysQuantityList, (a,b) => new ExtendedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = a.coppers, quantity = b })
+                    .Zip(buysListingList, (a,b) => new ExtendedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = a.coppers, quantity = a.quantity, listings = b}).ToList();
             }
         }
 
         /// <summary>
         /// Row-wise view of the sell listings, built in the same way as newBuys.
         /// </summary>
-        public List<EnditdedListingDetail> newSells
+        public List<ExtendedListingDetail> newSells
         {
             get 
             {
-                return sellsGoldList.Zip(sellsSilverList, (a, b) => new EnditdedListingDetail() { golds = a, silvers = b })
+                return sellsGoldList.Zip(sellsSilverList, (a, b) => new ExtendedListingDetail() { golds = a, silvers = b })
 
-                    .Zip(sellsCopperList, (a, b) => new EnditdedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = b })
-                    .Zip(sellsQuantityList, (a, b) => new EnditdedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = a.coppers, quantity = b })
-                    .Zip(sellsListingList, (a, b) => new EnditdedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = a.coppers, quantity = a.quantity, listings = b }).ToList();
+                    .Zip(sellsCopperList, (a, b) => new ExtendedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = b })
+                    .Zip(sellsQuantityList, (a, b) => new ExtendedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = a.coppers, quantity = b })
+                    .Zip(sellsListingList, (a, b) => new ExtendedListingDetail() { golds = a.golds, silvers = a.silvers, coppers = a.coppers, quantity = a.quantity, listings = b }).ToList();
             }
         }
     }
@@ -250,7 +250,7 @@ namespace gw2API
     /// <summary>
     /// Flat row for display, with the unit price already split into gold, silver and copper.
     /// </summary>
-    public class EnditdedListingDetail
+    public class ExtendedListingDetail
     {
         public int quantity { get; set; }
         public int golds { get; set; }
