@@ -179,7 +179,7 @@ namespace gw2API
 
         private async void UpdateItemButton_Click(object sender, RoutedEventArgs e)
         {
-            string newItemName = UpdateItemTextBox.Text.ToString();
+            string newItemName = UpdateItemTextBox.Text;
             // Duplicates are checked by exact name, so the same item cannot be tracked twice under
             // the name map.
             if (!trackingItems.Exists(x => x.Name == newItemName))
@@ -310,7 +310,7 @@ namespace gw2API
             {
                 // Each entry is read as id at index 0 and name at index 1; a repeated name keeps
                 // the last id.
-                NameToId[item[1].ToString()] = int.Parse(item[0]);
+                NameToId[item[1]] = int.Parse(item[0]);
             }
             // Names come from the map keys, so each appears once.
             itemNames = NameToId.Keys.ToList();

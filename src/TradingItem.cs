@@ -38,7 +38,7 @@ namespace gw2API
         {
             get
             {
-                return buys.Select(x => x.unit_price).ToList().Select(x => {
+                return buys.Select(x => x.unit_price).Select(x => {
                     var tmp = x.ToString().ToList();
                     if (tmp.Count > 4)
                     {
@@ -58,7 +58,7 @@ namespace gw2API
         {
             get 
             {
-                return buys.Select(x => x.unit_price).ToList().Select(x => {
+                return buys.Select(x => x.unit_price).Select(x => {
                     var tmp = x.ToString().ToList();
                     tmp.Reverse();
                     // For exactly four digits, Skip(2).Take(2) keeps the two leading digits, so
@@ -85,7 +85,7 @@ namespace gw2API
         {
             get
             {
-                return buys.Select(x => x.unit_price).ToList().Select(x => {
+                return buys.Select(x => x.unit_price).Select(x => {
                     var tmp = x.ToString().ToList();
                     tmp.Reverse();
                     if (tmp.Count >= 2)
@@ -110,7 +110,7 @@ namespace gw2API
         {
             get
             {
-                return sells.Select(x => x.unit_price).ToList().Select(x => {
+                return sells.Select(x => x.unit_price).Select(x => {
                     var tmp = x.ToString().ToList();
                     if (tmp.Count > 4)
                     {
@@ -129,7 +129,7 @@ namespace gw2API
         {
             get
             {
-                return sells.Select(x => x.unit_price).ToList().Select(x => {
+                return sells.Select(x => x.unit_price).Select(x => {
                     var tmp = x.ToString().ToList();
                     tmp.Reverse();
                     if (tmp.Count >= 4)
@@ -153,7 +153,7 @@ namespace gw2API
         {
             get
             {
-                return sells.Select(x => x.unit_price).ToList().Select(x => {
+                return sells.Select(x => x.unit_price).Select(x => {
                     var tmp = x.ToString().ToList();
                     tmp.Reverse();
                     if (tmp.Count >= 2)
